@@ -1,0 +1,62 @@
+using System;
+using System.Net;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.Script.Serialization;
+
+namespace TowerDataService
+{
+    // ReSharper disable once InconsistentNaming
+    public class TowerService
+    {
+        // ReSharper disable once InconsistentNaming
+        public static TowerResponse Call_API(string licenceKey, TowerRequest objRequest)
+        {
+            string strUrl = "http://api10.towerdata.com/person?";
+            strUrl = strUrl + "license=" + licenceKey;
+
+            if (!String.IsNullOrEmpty(objRequest.EmailAddress)) strUrl = strUrl + "&email=" + HttpUtility.UrlEncode(objRequest.EmailAddress);
+
+            string validate = String.Empty;
+            const string item = "+";
+
+            if (objRequest.Validate_Email != 0)
+                validate = validate + item + objRequest.Validate_Email;
+
+            if (!String.IsNullOrEmpty(validate))
+            {
+                validate = validate.ToLower().Replace("_", "-");
+
+                if (validate[0] == '+') validate = validate.Remove(0, 1);
+                strUrl = strUrl + "&validate=" + validate;
+            }
+
+            if (objRequest.CorrectEmail)
+                strUrl += "&correct=email";
+
+            var webRequest  = (HttpWebRequest)WebRequest.Create(strUrl);
+            var webResponse = (HttpWebResponse)webRequest.GetResponse();
+
+            Encoding encode = Encoding.GetEncoding(1252);
+            var readStream  = new StreamReader(webResponse.GetResponseStream(), encode);
+            string mainData = readStream.ReadToEnd();
+
+            var serializer     = new JavaScriptSerializer();
+            TowerResponse resVal;
+            try
+            {
+                resVal = serializer.Deserialize<TowerResponse>(mainData);
+            }
+            catch (Exception)
+            {
+                throw new NotImplementedException("Response from the server was null.");
+            }
+
+            webResponse.Close();
+            readStream .Close();
+
+            return resVal;
+        }
+    }
+}

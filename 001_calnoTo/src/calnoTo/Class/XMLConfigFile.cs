@@ -1,0 +1,554 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Diagnostics;
+using System.Collections.Generic;
+using System.Xml;
+using System.Reflection;
+using System.Web.UI;
+
+namespace calnoTo.Class
+{
+    /// <summary>
+    /// This holds the toolbar settings read from the local encrypted config. The Var fields are
+    /// read only and are not written back.
+    /// </summary>
+    public class XMLConfigFile
+    {
+        //constructor
+        public XMLConfigFile()
+        {
+            // These defaults only survive on fields LoadFromXML leaves unset, because LoadFromXML
+            // always builds a fresh instance.
+            this.StartAtStartUp = true;
+            this.UserName = "UserName";
+            this.SubscriptionExpired = false;
+            this.DisplayTheme = 1;
+            this.OnlineStatusInterval = 0;
+            this.AutomaticUpdate = false;
+            this.AutomaticMsgFlash = false;
+            this.AlertInterval = 1;
+            this.PreActAccessCode = string.Empty;
+        }
+        #region Public members
+        public string AccessCode { get; set; }
+        public string SubscriptionCode { get; set; }
+        public string ProductCode { get; set; }
+        public string SubscriptionDesc { get; set; }
+        public bool StartAtStartUp { get; set; }
+        public bool IsDemoVer { get; set; }
+        public string AutomaticUpdateURL { get; set; }
+        public string AutomaticAlertURL { get; set; }
+        public string WelcomeURL { get; set; }
+        public string UserClass { get; set; }
+        public string WidgetInstallationDateTime { get; set; }
+        public string WidgetUpdateInterval { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string WSUserName { get; set; }
+        public string WSPassword { get; set; }
+        public string PreActAccessCode { get; set; }
+        public int AlertInterval { get; set; }
+
+        // do not use these variables. in general you can state this xml file as read only
+        //no need to save back this xml file
+        public string Var1 { get; set; }
+        public string Var2 { get; set; }
+        public string Var3 { get; set; }
+        public string Var4 { get; set; }
+        public string Var5 { get; set; }
+
+        public AboutDlgConfig AboutDlgConfig { get; set; }
+        public string LastModifieddateTime { get; set; }
+
+        public IList<WidgetItem> WidgetItems { get; set; }
+
+        public string ActionUrl { get; set; }
+
+        public bool SubscriptionExpired { get; set; }
+        public int DisplayTheme { get; set; }
+        public int OnlineStatusInterval { get; set; }
+        public bool AutomaticUpdate { get; set; }
+        public bool AutomaticMsgFlash { get; set; }
+        public AutomaticUpdateCheck AutomaticUpdateCheck { get; set; }
+        public string ProdName { get; set; }
+
+        /// <summary>
+        /// parse contents os the local config file with the supplied Path
+        /// returns an populates insstance of class
+        /// </summary>
+        /// <param name="xmlPath"></param>
+        /// <returns></returns>
+        public XMLConfigFile LoadFromXML(string xmlPath)
+        {
+            //read enctrypted xml file contents
+            string fileContents = string.Empty;
+            // LoadFromXML fills a new instance and returns it; the instance it is called on is
+            // never changed. When the decrypted contents are null or empty, nothing is parsed and
+            // the method returns null.
+            fileContents = Utility.EncryptionUtil.DecryptFile(xmlPath);
+
+            XMLConfigFile objXmlConfig = null;
+
+            try 
+            {
+                if (!string.IsNullOrEmpty(fileContents))
+                {
+                    XmlDocument doc = new XmlDocument();
+                    // With no resolver, DTDs and external entities in the decrypted text are not
+                    // fetched from disk or network.
+                    doc.XmlResolver = null;
+                    doc.LoadXml(fileContents);
+
+                    objXmlConfig = new XMLConfigFile();
+                    // From this point on, objXmlConfig is already assigned. If any later step
+                    // throws, the catch only logs, so the caller gets a partly filled object with
+                    // only the fields set before the failure, not null.
+                    XmlNode objSelritecNode = doc.SelectSingleNode("iyogitoolbarconfig");
+                    //load config details
+
+                    objXmlConfig.LastModifieddateTime = objSelritecNode.SelectSingleNode("ModifieddateTime") == null ? string.Empty : objSelritecNode.SelectSingleNode("ModifieddateTime").InnerText;
+                    // A missing DisplayTheme gives 0, not the constructor's 1. Non-numeric text
+                    // throws a FormatException, which stops the parse.
+                    objXmlConfig.DisplayTheme = objSelritecNode.SelectSingleNode("DisplayTheme") == null ? 0 : Convert.ToInt32(objSelritecNode.SelectSingleNode("DisplayTheme").InnerText);
+                    // A missing or empty value gives 0. Non-numeric text throws and ends the
+                    // parse.
+                    objXmlConfig.OnlineStatusInterval = objSelritecNode.SelectSingleNode("Online_Status_Interval") == null || string.IsNullOrEmpty(objSelritecNode.SelectSingleNode("Online_Status_Interval").InnerText) ? 0 : Convert.ToInt32(objSelritecNode.SelectSingleNode("Online_Status_Interval").InnerText);
+                    
+                    XmlNode node2 = doc.SelectSingleNode("iyogitoolbarconfig/automatic_update");
+                    if (node2 != null)
+                    {
+                        // The state attribute is compared case-sensitively with "yes". Any other
+                        // value, such as "Yes", gives false.
+                        objXmlConfig.AutomaticUpdate = string.IsNullOrEmpty(node2.Attributes.GetNamedItem("state").Value) ? false : node2.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
+                        if (node2.SelectSingleNode("daily") != null && node2.SelectSingleNode("monthly") != null && node2.SelectSingleNode("atstartup") == null)
+                        {
+                            // daily is checked before monthly, so when both say "yes", daily wins.
+                            if (node2.SelectSingleNode("daily").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.daily;
+                            }
+                            else if (node2.SelectSingleNode("monthly").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.monthly;
+                            }
+                            else if (node2.SelectSingleNode("atstartup").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.atstartup;
+                            }
+                        }
+                    }
+                    objXmlConfig.ProdName = objSelritecNode.SelectSingleNode("Product_Name") == null ? string.Empty : objSelritecNode.SelectSingleNode("Product_Name").InnerText;
+                    // This removes every "3D" substring before trimming and UTF-8 decoding; for
+                    // example "Abc3DX" becomes "AbcX". The order matters: the decoder sees the
+                    // stripped, trimmed text.
+                    objXmlConfig.ProdName = objXmlConfig.ProdName.Replace("3D", "");
+                    objXmlConfig.ProdName = Utility.Utility.DecodeFromUTF8(objXmlConfig.ProdName.Trim());
+
+                    XmlNode node1 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center");
+                                     
+                    objXmlConfig.MsgURL = node1.SelectSingleNode("Message_URL") == null ? string.Empty : node1.SelectSingleNode("Message_URL").InnerText;
+
+                    XmlNode node3 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center/automatic_update");
+                    if (node3 != null)
+                    {
+                        objXmlConfig.AutomaticMsgFlash = string.IsNullOrEmpty(node3.Attributes.GetNamedItem("state").Value) ? false : node3.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
+                        if (node3.SelectSingleNode("daily") == null && node3.SelectSingleNode("monthly") == null && node3.SelectSingleNode("atstartup") == null)
+                        {
+                            if (node2.SelectSingleNode("daily").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_daily;
+                            }
+                            else if (node2.SelectSingleNode("monthly").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_monthly;
+                            }
+                            else if (node2.SelectSingleNode("atstartup").InnerText.Equals("yes"))
+                            {
+                                objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_atstartup;
+                            }
+                        }
+                    }
+
+                    // A missing or empty interval gives 0, which overrides the constructor default
+                    // of 1.
+                    objXmlConfig.AlertInterval = objSelritecNode.SelectSingleNode("Alert_Message_interval") == null || string.IsNullOrEmpty(objSelritecNode.SelectSingleNode("Alert_Message_interval").InnerText) ? 0 : Convert.ToInt32(objSelritecNode.SelectSingleNode("Alert_Message_interval").InnerText);
+                    objXmlConfig.PreActGUID = objSelritecNode.SelectSingleNode("SD_GUID") == null ? string.Empty : objSelritecNode.SelectSingleNode("SD_GUID").InnerText;
+
+                    XmlNode valNode = doc.SelectSingleNode("iyogitoolbarconfig/validation");
+                    // AccessCode is empty when either the validation node or its accesscode child
+                    // is missing.
+                    objXmlConfig.AccessCode = valNode == null || valNode.SelectSingleNode("accesscode") == null ? string.Empty : valNode.SelectSingleNode("accesscode").InnerText;
+                    //load subscription details 
+
+                    XmlNode SlisNode = doc.SelectSingleNode("iyogitoolbarconfig/validation/subscriptionlist/subscriptiDeatils");
+                    // When there is no subscription details node, SubscriptionDesc,
+                    // SubscriptionCode and ProductCode stay null rather than empty.
+                    if (SlisNode != null)
+                    {
+                        objXmlConfig.SubscriptionDesc = SlisNode.SelectSingleNode("subscriptiondes") == null ? string.Empty : SlisNode.SelectSingleNode("subscriptiondes").InnerText;
+                        objXmlConfig.SubscriptionCode = SlisNode.SelectSingleNode("subscriptioncode") == null ? string.Empty : SlisNode.SelectSingleNode("subscriptioncode").InnerText;
+
+                        //added to check whether user registered with widget
+                        if (!string.IsNullOrEmpty(objXmlConfig.SubscriptionCode))
+                        {
+                            // This only ever sets the global flag to true, never back to false. It
+                            // must run before the widget loop, because IsActivateNow below reads
+                            // SDRegistered.
+                            calnoTo.Utility.GlobalVariables.MainObj.SDRegistered = true;
+                        }
+
+                        objXmlConfig.ProductCode = SlisNode.SelectSingleNode("productCode") == null ? string.Empty : SlisNode.SelectSingleNode("productCode").InnerText;
+                    }
+                    objXmlConfig.WidgetInstallationDateTime = objSelritecNode.SelectSingleNode("InstalltionDate") == null ? string.Empty : objSelritecNode.SelectSingleNode("InstalltionDate").InnerText;
+                    objXmlConfig.UserClass = objSelritecNode.SelectSingleNode("userclass") == null ? string.Empty : objSelritecNode.SelectSingleNode("userclass").InnerText;
+                    objXmlConfig.WidgetUpdateInterval = objSelritecNode.SelectSingleNode("WidgetUpdateInterval") == null ? string.Empty : objSelritecNode.SelectSingleNode("WidgetUpdateInterval").InnerText;
+
+                    objXmlConfig.Var1 = objSelritecNode.SelectSingleNode("VAR1") == null ? string.Empty : objSelritecNode.SelectSingleNode("VAR1").InnerText;
+                    objXmlConfig.Var2 = objSelritecNode.SelectSingleNode("VAR2") == null ? string.Empty : objSelritecNode.SelectSingleNode("VAR2").InnerText;
+                    objXmlConfig.Var3 = objSelritecNode.SelectSingleNode("VAR3") == null ? string.Empty : objSelritecNode.SelectSingleNode("VAR3").InnerText;
+                    objXmlConfig.Var4 = objSelritecNode.SelectSingleNode("VAR4") == null ? string.Empty : objSelritecNode.SelectSingleNode("VAR4").InnerText;
+                    objXmlConfig.Var5 = objSelritecNode.SelectSingleNode("VAR5") == null ? string.Empty : objSelritecNode.SelectSingleNode("VAR5").InnerText;
+
+                    // The contact details go onto the global MainObj, not onto the returned
+                    // object. Parsing therefore changes shared state even when a later step fails.
+                    Utility.GlobalVariables.MainObj.Salutation = objSelritecNode.SelectSingleNode("Salutation") == null ? string.Empty : objSelritecNode.SelectSingleNode("Salutation").InnerText;
+
+
+                    Utility.GlobalVariables.MainObj.FirstName = objSelritecNode.SelectSingleNode("FirstName") == null ? string.Empty : objSelritecNode.SelectSingleNode("FirstName").InnerText;
+                    Utility.GlobalVariables.MainObj.LastName = objSelritecNode.SelectSingleNode("LastName") == null ? string.Empty : objSelritecNode.SelectSingleNode("LastName").InnerText;
+                    Utility.GlobalVariables.MainObj.EMailAddress = objSelritecNode.SelectSingleNode("EmailAddress") == null ? string.Empty : objSelritecNode.SelectSingleNode("EmailAddress").InnerText;
+                    Utility.GlobalVariables.MainObj.PhoneNumber = objSelritecNode.SelectSingleNode("PhoneNumber") == null ? string.Empty : objSelritecNode.SelectSingleNode("PhoneNumber").InnerText;
+                    objXmlConfig.ActionUrl = objSelritecNode.SelectSingleNode("ActionURL") == null ? string.Empty : objSelritecNode.SelectSingleNode("ActionURL").InnerText;
+                    // Only an exact lowercase "y" counts as true here, so "Y" gives false. The
+                    // widget flags below use ToUpper and accept both "y" and "Y".
+                    objXmlConfig.SubscriptionExpired = objSelritecNode.SelectSingleNode("SubscriptionExpired") == null ? false : Convert.ToBoolean(objSelritecNode.SelectSingleNode("SubscriptionExpired").InnerText.Equals("y") ? true : false);
+
+                    XmlNode valAuth = doc.SelectSingleNode("iyogitoolbarconfig/UserAuthentication");
+                    if (valAuth != null)
+                    {
+                        // When the UserAuthentication node is absent, UserName keeps the
+                        // constructor value "UserName". When the node is present but a child is
+                        // missing, the value becomes empty.
+                        objXmlConfig.UserName = valAuth.SelectSingleNode("UserName") == null ? string.Empty : valAuth.SelectSingleNode("UserName").InnerText;
+                        objXmlConfig.Password = valAuth.SelectSingleNode("Password") == null ? string.Empty : valAuth.SelectSingleNode("Password").InnerText;
+                        objXmlConfig.WSUserName = valAuth.SelectSingleNode("WS_UserName") == null ? string.Empty : valAuth.SelectSingleNode("WS_UserName").InnerText;
+                        objXmlConfig.WSPassword = valAuth.SelectSingleNode("WS_Password") == null ? string.Empty : valAuth.SelectSingleNode("WS_Password").InnerText;
+                    }
+                    // Same exact lowercase "y" rule as SubscriptionExpired.
+                    objXmlConfig.IsDemoVer = objSelritecNode.SelectSingleNode("IS_DEMO_VERSION") == null ? false : Convert.ToBoolean(objSelritecNode.SelectSingleNode("IS_DEMO_VERSION").InnerText.Equals("y") ? true : false);
+                    objXmlConfig.PreActAccessCode = objSelritecNode.SelectSingleNode("PreActAccessCode") == null ? string.Empty : objSelritecNode.SelectSingleNode("PreActAccessCode").InnerText;
+
+                    objXmlConfig.WelcomeURL = objSelritecNode.SelectSingleNode("WelcomeUrl") == null ? string.Empty : objSelritecNode.SelectSingleNode("WelcomeUrl").InnerText;
+
+                    // SelectNodes returns an empty list when nothing matches, so WidgetItems
+                    // becomes an empty list, not null, whenever parsing gets this far.
+                    XmlNodeList nodeWidget3 = doc.SelectNodes("iyogitoolbarconfig/widgtlist/widgetitem");
+                    if (nodeWidget3 != null)
+                    {
+                        List<WidgetItem> list = new List<WidgetItem>();
+                        foreach (XmlNode node4 in nodeWidget3)
+                        {
+                            WidgetItem item = new WidgetItem();
+                            // The ID is parsed with the current culture's number format. A missing
+                            // id gives 0, so several items can share ID 0.
+                            item.ID = node4.SelectSingleNode("id") == null ? 0 : Convert.ToDouble(node4.SelectSingleNode("id").InnerText);
+                            item.ExecutionMode = node4.SelectSingleNode("ExecutionMode") == null ? string.Empty : node4.SelectSingleNode("ExecutionMode").InnerText;
+                            item.Name = node4.SelectSingleNode("name") == null ? string.Empty : Utility.Utility.DecodeFromUTF8(node4.SelectSingleNode("name").InnerText);
+                            item.WidgetDetails = node4.SelectSingleNode("WidgetDetails")==null ? string.Empty : Utility.Utility.DecodeFromUTF8(node4.SelectSingleNode("WidgetDetails").InnerText);
+                            // The mode is trimmed and then compared case-sensitively. An item
+                            // whose mode matches none of the three constants is still added, with
+                            // clsWidgetStatic, clsWidgetExe and clsWidgetURL all null, so readers
+                            // must check which one is set.
+                            if (item.ExecutionMode.Trim().Equals(Utility.GlobalConstants.WIDGETYPE_STATIC))
+                            {
+                                item.clsWidgetStatic = new WIDGET_STATIC();
+                                // Percent escapes are decoded; for example "a%20b.ico" becomes "a
+                                // b.ico".
+                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.clsWidgetStatic.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+                            }
+                            else if (item.ExecutionMode.Trim().Equals(Utility.GlobalConstants.WIDGETYPE_EXEC))
+                            {
+                                item.clsWidgetExe = new WIDGET_EXECUTABLE();
+                                item.MasterInstallerCode = node4.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : node4.SelectSingleNode("MasterInstallerCode").InnerText;
+                                item.InstallerCode = node4.SelectSingleNode("InstallerCode") == null ? string.Empty : node4.SelectSingleNode("InstallerCode").InnerText;
+                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.clsWidgetExe.SetupFileUrl = node4.SelectSingleNode("SetupFile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("SetupFile").InnerText);
+                                item.clsWidgetExe.SecSetupFileUrl = node4.SelectSingleNode("Sec_SetupFile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_SetupFile").InnerText);
+
+                                item.Productcode = node4.SelectSingleNode("Productcode") == null ? string.Empty : node4.SelectSingleNode("Productcode").InnerText;
+                                item.clsWidgetExe.InstallFolderPath = node4.SelectSingleNode("InstallFolder") == null ? string.Empty : node4.SelectSingleNode("InstallFolder").InnerText;
+                                // Y flags are compared after ToUpper, so "y" and "Y" are true and
+                                // anything else, including "yes", is false.
+                                item.clsWidgetExe.AbsolutePath = node4.SelectSingleNode("AbsolutePath") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AbsolutePath").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.ExecutionPath = node4.SelectSingleNode("ExecutionPath") == null ? string.Empty : node4.SelectSingleNode("ExecutionPath").InnerText;
+                                item.clsWidgetExe.CommandLine = node4.SelectSingleNode("CommandLine") == null ? string.Empty : node4.SelectSingleNode("CommandLine").InnerText;
+                                item.clsWidgetExe.UninstallExeName = node4.SelectSingleNode("UninstallExeName") == null ? string.Empty : node4.SelectSingleNode("UninstallExeName").InnerText;
+                                item.clsWidgetExe.UninstallCommandLine = node4.SelectSingleNode("UninstallCommandLine") == null ? string.Empty : node4.SelectSingleNode("UninstallCommandLine").InnerText;
+                                item.clsWidgetExe.RunAtStartup = node4.SelectSingleNode("RunAtStartup") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RunAtStartup").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.Version = node4.SelectSingleNode("Version") == null ? string.Empty : node4.SelectSingleNode("Version").InnerText;
+                                // A non-numeric size throws and ends the whole parse, not just
+                                // this item.
+                                item.clsWidgetExe.ComponentSize = node4.SelectSingleNode("ComponentSize") == null ? 0 : Convert.ToInt64(node4.SelectSingleNode("ComponentSize").InnerText);
+                                item.clsWidgetExe.InstallerStatus = node4.SelectSingleNode("InstallerStatus") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("InstallerStatus").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.SuccessCode = node4.SelectSingleNode("SuccessCode") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("SuccessCode").InnerText);
+                                item.clsWidgetExe.IsDynamicURL = node4.SelectSingleNode("isDynamic") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("isDynamic").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.DynamicFileName = node4.SelectSingleNode("dynamicFileName") == null ? string.Empty : node4.SelectSingleNode("dynamicFileName").InnerText;
+                                item.clsWidgetExe.InactiveURL = node4.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("InactiveURL").InnerText);
+                                item.clsWidgetExe.CurrentDownloadStatus = node4.SelectSingleNode("CurrentDownloadStatus") == null ? string.Empty : node4.SelectSingleNode("CurrentDownloadStatus").InnerText;
+                                item.clsWidgetExe.Retries = node4.SelectSingleNode("NoOfRetries") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("NoOfRetries").InnerText);
+                                item.clsWidgetExe.UninstallStatus = node4.SelectSingleNode("UninstallStatus") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("UninstallStatus").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.RebootAfterInstall = node4.SelectSingleNode("RestartOnInstall") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RestartOnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.RebootAfterUnInstall = node4.SelectSingleNode("RestartOnUnInstall") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RestartOnUnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.Retained = node4.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
+                                // A missing key gives 0, which is outside the 1 to 5 scopes listed
+                                // on InstallRegistryKey and differs from the constructor's 1.
+                                item.clsWidgetExe.InstallRegistryKey = node4.SelectSingleNode("InstallRegistryKey") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("InstallRegistryKey").InnerText);
+                                item.clsWidgetExe.InstallRegistrySubKey = node4.SelectSingleNode("InstallRegistrySubKey") == null ? string.Empty : node4.SelectSingleNode("InstallRegistrySubKey").InnerText;
+                                item.clsWidgetExe.InstallRegistryValue = node4.SelectSingleNode("InstallRegistryValue") == null ? string.Empty : node4.SelectSingleNode("InstallRegistryValue").InnerText;
+                                //item.IsDragable
+                                item.IsDragable = node4.SelectSingleNode("Dragable") == null ? true : Convert.ToBoolean(node4.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
+                                //item.IsAllowedAfterSubsExpire
+                                item.IsAllowedAfterSubsExpire = node4.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
+                                //item.IsHidden
+                                item.IsHidden = node4.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
+                                //IsX64Complaint
+                                item.clsWidgetExe.IsX64Compliant = node4.SelectSingleNode("IsX64Compliant") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsX64Compliant").InnerText.ToUpper().Equals("Y") ? true : false);
+                                // Each widget kind keeps its status on its own sub-object, not on
+                                // WidgetItem.
+                                item.clsWidgetExe.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+                            }
+                            else if (item.ExecutionMode.Trim().Equals(Utility.GlobalConstants.WIDGETYPE_WEB))
+                            {
+                                item.clsWidgetURL = new WIDGET_WEBURL();
+                                item.MasterInstallerCode = node4.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : node4.SelectSingleNode("MasterInstallerCode").InnerText;
+                                item.InstallerCode = node4.SelectSingleNode("InstallerCode") == null ? string.Empty : node4.SelectSingleNode("InstallerCode").InnerText;
+                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.Productcode = node4.SelectSingleNode("Productcode") == null ? string.Empty : node4.SelectSingleNode("Productcode").InnerText;
+
+                                item.clsWidgetURL.TargetURL = node4.SelectSingleNode("targeturl") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("targeturl").InnerText);
+                                item.clsWidgetURL.AccessRight = node4.SelectSingleNode("accessright") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("accessright").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.AccessRightActionURL = node4.SelectSingleNode("action_rights") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("action_rights").InnerText);
+                                item.clsWidgetURL.Version = node4.SelectSingleNode("Version") == null ? string.Empty : node4.SelectSingleNode("Version").InnerText;
+
+                                item.clsWidgetURL.InactiveURL = node4.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("InactiveURL").InnerText);
+
+                                item.clsWidgetURL.IsRetained = node4.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.MessageWidget = node4.SelectSingleNode("IsMessageApp") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsMessageApp").InnerText.ToUpper().Equals("Y") ? true : false);
+                                // This is the same rule as in the executable branch: a missing
+                                // Dragable node means draggable.
+                                item.IsDragable = node4.SelectSingleNode("Dragable") == null || Convert.ToBoolean(node4.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsAllowedAfterSubsExpire = node4.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
+
+                                item.clsWidgetURL.IsSecure = node4.SelectSingleNode("IsSecure") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsSecure").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsHidden = node4.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+
+                                if (node4.SelectSingleNode("IsActivateNow") != null)
+                                {
+                                    // A web widget becomes active now only when the user is
+                                    // registered (SDRegistered, set above from a non-empty
+                                    // subscriptioncode or earlier) and the node says Y or y. When
+                                    // the IsActivateNow node is absent, the constructor's false
+                                    // stays.
+                                    item.IsActivateNow = Utility.GlobalVariables.MainObj.SDRegistered && Convert.ToBoolean(node4.SelectSingleNode("IsActivateNow").InnerText.ToUpper().Equals("Y") ? true : false);
+                                }
+                            }
+                            // Items keep file order. Duplicates are not filtered.
+                            list.Add(item);
+                        }
+                        objXmlConfig.WidgetItems = list;
+                    }
+                }
+            }
+            catch (Exception exp)
+            {
+                // Frame 1 is the caller of LoadFromXML, so the logged line number belongs to the
+                // calling line, not the line that threw. It is 0 when no debug symbols are loaded.
+                StackFrame sf = new StackFrame(1, true);
+                string ClassName = this.GetType().Name;
+                int LineNo = sf.GetFileLineNumber();
+                string MethodName = MethodBase.GetCurrentMethod().Name;
+                string message = string.Format("{0}\r\n {1}   {2}   {3}\r\n{4}",
+                        exp.Message, LineNo, MethodName, ClassName, exp.Source);
+                Utility.LogManager.WriteToFile(message, Utility.LOG_TYPE.LOG_TYPE_EXCEPTION);
+            }
+
+            // The result is null when the file was empty, partly filled after an exception, and
+            // complete otherwise.
+            return objXmlConfig;
+        }
+        public string MsgURL { get; set; }
+        public MessageFlashCheck MessageFlashCheck { get; set; }
+        public string PreActGUID { get; set; }
+        public string XMLpath { get; set; }
+        #endregion
+}
+
+    public class WIDGET_WEBURL
+    {
+        //constructor
+        public WIDGET_WEBURL()
+        {
+            // AccessRight defaults to true here, but the loader sets it to false when the
+            // accessright node is missing.
+            AccessRight = true;
+            IsRetained = false;
+            MessageWidget = false;
+        }
+        //properties
+        public string Version { get; set; }
+        public string InactiveURL { get; set; }
+        public string Status { get; set; }
+        public bool IsRetained { get; set; }
+        public string TargetURL { get; set; }
+        public string AccessRightActionURL { get; set; }
+        public bool AccessRight { get; set; }
+        public bool MessageWidget { get; set; }
+        //new item
+        public bool IsSecure { get; set; }
+
+    }
+    public class WIDGET_EXECUTABLE
+    {
+        //constructor
+        public WIDGET_EXECUTABLE()
+        {
+            UpdateVersion = false;
+            Retained = false;
+            Retries = 0;
+            // 1 means HKEY_CURRENT_USER in the scope list on InstallRegistryKey.
+            InstallRegistryKey = 1;
+            Remove = false;
+            // The default is true, but the loader sets it to false when the IsX64Compliant node is
+            // missing.
+            IsX64Compliant = true;
+            IsDynamicURL = false;
+        }
+        //properties
+        public string SetupFileUrl { get; set; }
+        public string SecSetupFileUrl { get; set; }
+        public string InstallFolderPath { get; set; }
+        public string ExecutionPath { get; set; }
+        public string CommandLine { get; set; }
+        public string UninstallExeName { get; set; }
+        public string UninstallCommandLine { get; set; }
+        public bool RunAtStartup { get; set; }
+        public string Version { get; set; }
+        public int SuccessCode { get; set; }
+        public long ComponentSize { get; set; }
+        public bool InstallerStatus { get; set; }
+        public bool AbsolutePath { get; set; }
+        public string CurrentDownloadStatus { get; set; }
+        public bool UninstallStatus { get; set; }
+        public int Retries { get; set; }
+        public string Status { get; set; }
+        public bool RebootAfterInstall { get; set; }
+        public bool RebootAfterUnInstall { get; set; }
+        /**
+         * Registre scope for checking already installed
+         * software
+         * 1 HKEY_CURRENT_USER;
+         * 2 HKEY_CLASSES_ROOT;
+         * 3 HKEY_LOCAL_MACHINE;
+         * 4 HKEY_USERS;
+         * 5 HKEY_CURRENT_CONFIG;
+         */
+        public int InstallRegistryKey { get; set; }
+        public string InstallRegistrySubKey { get; set; }
+        public string InstallRegistryValue { get; set; }
+        public bool IsX64Compliant { get; set; }
+        public bool IsDynamicURL { get; set; }
+        public string DynamicFileName { get; set; }
+        public string ComponentName { get; set; }
+        public string IconfileUrl { get; set; }
+        public string InactiveURL { get; set; }
+        public bool UpdateVersion { get; set; }
+        public bool Remove { get; set; }
+        public bool Retained { get; set; }
+    }
+
+    /// <summary>
+    /// Static widgets carry only a status. It starts empty and is never null after construction.
+    /// </summary>
+    public class WIDGET_STATIC
+    {
+        //constructor
+        public WIDGET_STATIC()
+        {
+            this.Status = string.Empty;
+        }
+        public string Status { get; set; }
+    }
+
+    /// <summary>
+    /// a new type named widget item has been introduced
+    /// which contains options like dragable, hidden and so on
+    /// 
+    /// </summary>
+    public class WidgetItem
+    {
+        //constructor
+        public WidgetItem()
+        {
+            this.UpdatIconFile = false;
+            // New items start with no pending update.
+            this.EnumUpdate = Class.enum_Update.UPDATE_NONE;
+            // Draggable by default, matching the loader's rule for a missing Dragable node.
+            this.IsDragable = true;
+            this.IsHidden = false;
+            this.IsAllowedAfterSubsExpire = false;
+            this.DragOptionUpdated = false;
+            this.HiddenOptionUpdated = false;
+            this.IsActivateNow = false;
+        }
+        public double ID { get; set; }
+        public string Name { get; set; }
+        public string WidgetDetails { get; set; }
+        public string Iconfile { get; set; }
+        public string SecIconfile { get; set; }
+        public string ExecutionMode { get; set; }
+        public string MasterInstallerCode { get; set; }
+        public string InstallerCode { get; set; }
+        public string Productcode { get; set; }
+        //new item in xml
+        public bool IsDragable { get; set; }
+        public bool IsHidden { get; set; }
+        public bool UpdatIconFile { get; set; }
+        public bool IsAllowedAfterSubsExpire { get; set; }
+        public bool DragOptionUpdated { get; set; }
+        public bool HiddenOptionUpdated { get; set; }
+
+        public enum_Update EnumUpdate { get; set; }
+        public WIDGET_WEBURL clsWidgetURL { get; set; }
+        public WIDGET_EXECUTABLE clsWidgetExe { get; set; }
+        public WIDGET_STATIC clsWidgetStatic { get; set; }
+
+        //ActivateNow attribute
+        public bool IsActivateNow { get; set; }
+    }
+
+    /// <summary>
+    /// Every string starts empty, never null, so callers can use it without null checks.
+    /// </summary>
+    public class InputUserData
+    {
+        public string StatusCode { get; set; }
+        public string StatusMsg { get; set; }
+        public string ProductName { get; set; }
+        public string AccessCode { get; set; }
+
+        //constructor a default values for DotNet Web service
+        public InputUserData()
+        {
+            this.StatusCode = string.Empty;
+            this.StatusMsg = string.Empty;
+            this.ProductName = string.Empty;
+            this.AccessCode = string.Empty;
+        }
+    }
+}
