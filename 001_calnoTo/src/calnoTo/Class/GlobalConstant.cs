@@ -9,7 +9,8 @@ namespace calnoTo.Class
         userdefine = 1,
         separator = 2,
         executable = 3,
-        preference  =4
+        preference  =4,
+        webbuddy = 5
     }
 
     public enum ToolbarPosition

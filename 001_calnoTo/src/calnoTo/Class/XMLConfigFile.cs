@@ -533,6 +533,13 @@ namespace calnoTo.Class
     }
 
     /// <summary>
+    /// Settings of the about dialog; nothing reads a member of it yet.
+    /// </summary>
+    public class AboutDlgConfig
+    {
+    }
+
+    /// <summary>
     /// Every string starts empty, never null, so callers can use it without null checks.
     /// </summary>
     public class InputUserData

@@ -5,6 +5,12 @@ namespace calnoTo.Interface
     /// <summary>
     /// Preference contracts, one per preference page named in GlobalConstants.
     /// </summary>
+    public interface IPreferences
+    {
+        int OnInitialize();
+        bool SavePreferenceData();
+    }
+
     public interface IGeneralPreference
     {
         bool AutomaticUpdate { get; set; }
