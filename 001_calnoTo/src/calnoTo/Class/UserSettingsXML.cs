@@ -437,6 +437,7 @@ namespace calnoTo.Class
                     + "\r\n" + ex.Source;
 
                 LogManager.WriteToFile(log, LOG_TYPE.LOG_TYPE_EXCEPTION);
+                objUserData = null;
             }
 
             return objUserData;

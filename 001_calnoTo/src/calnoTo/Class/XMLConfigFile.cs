@@ -121,7 +121,7 @@ namespace calnoTo.Class
                         // The state attribute is compared case-sensitively with "yes". Any other
                         // value, such as "Yes", gives false.
                         objXmlConfig.AutomaticUpdate = string.IsNullOrEmpty(node2.Attributes.GetNamedItem("state").Value) ? false : node2.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
-                        if (node2.SelectSingleNode("daily") != null && node2.SelectSingleNode("monthly") != null && node2.SelectSingleNode("atstartup") == null)
+                        if (node2.SelectSingleNode("daily") != null && node2.SelectSingleNode("monthly") != null && node2.SelectSingleNode("atstartup") != null)
                         {
                             // daily is checked before monthly, so when both say "yes", daily wins.
                             if (node2.SelectSingleNode("daily").InnerText.Equals("yes"))

@@ -41,6 +41,79 @@ namespace calnoTo.Logic
 
         #region Methods
         /// <summary>
+        /// Loads the toolbar config, the user settings (copied from the default on first run) and
+        /// the skin settings, then builds one display item per toolbar widget. Returns false, after
+        /// logging, when a settings file cannot be loaded.
+        /// </summary>
+        public bool Initialize()
+        {
+            try
+            {
+                if (!this.AppSetting.Initialize())
+                {
+                    LogManager.WriteToFile("Toolbar config could not be loaded", LOG_TYPE.LOG_TYPE_ERROR);
+                    return false;
+                }
+                Utility.Utility.CheckUserProfile();
+                if (!this.AppSetting.InitializeUserSettings())
+                {
+                    LogManager.WriteToFile("User settings could not be loaded", LOG_TYPE.LOG_TYPE_ERROR);
+                    return false;
+                }
+                if (!this.AppSetting.InitializeSkinSettings())
+                {
+                    LogManager.WriteToFile("Skin settings could not be loaded", LOG_TYPE.LOG_TYPE_ERROR);
+                    return false;
+                }
+                this.ForAllUser = Utility.Utility.CheckApplicationInstalledforAllUser();
+
+                foreach (WidgetItem widgetItem in this.AppSetting.XMLConfigFileData.WidgetItems)
+                {
+                    Interface.IDisplayableWidgetItem displayWidget;
+                    if (widgetItem.ExecutionMode.Equals(GlobalConstants.WIDGETYPE_EXEC))
+                    {
+                        displayWidget = new DisplayExecuableWidgetItem();
+                        displayWidget.ItemType = DockItemType.executable;
+                    }
+                    else if (widgetItem.ExecutionMode.Equals(GlobalConstants.WIDGETYPE_WEB))
+                    {
+                        displayWidget = new DisplayUrlWidgetItem();
+                        displayWidget.ItemType = DockItemType.webbuddy;
+                    }
+                    else if (widgetItem.ExecutionMode.Equals(GlobalConstants.WIDGETYPE_STATIC))
+                    {
+                        displayWidget = new DisplayStaticWidget();
+                        displayWidget.ItemType = DockItemType.predefine;
+                    }
+                    else
+                    {
+                        continue;
+                    }
+                    displayWidget.ID = (int)widgetItem.ID;
+                    displayWidget.Name = widgetItem.Name;
+                    displayWidget.Icon = widgetItem.Iconfile;
+                    displayWidget.IconPath = Utility.Utility.GetIconDirPath() + widgetItem.Iconfile;
+                    displayWidget.WidgetItem = widgetItem;
+                    displayWidget.IsWidgetHidden = widgetItem.IsHidden;
+                    Utility.Utility.SetItemState(ref displayWidget, widgetItem);
+                    Utility.Utility.InitializeWidgetItemFromUserSettings(this.AppSetting, displayWidget);
+                    this.DisplayWidgetManager.AddItem(displayWidget);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                StackFrame sFrame = new StackFrame(1, true);
+                string szClassName = "Main";
+                int iErrorLine = sFrame.GetFileLineNumber();
+                string szMethodName = MethodBase.GetCurrentMethod().Name;
+                string szLogMessage = String.Format("{0}\r\n {1}   {2}   {3}\r\n{4}", ex.Message, iErrorLine.ToString(), szMethodName, szClassName, ex.Source);
+                LogManager.WriteToFile(szLogMessage, LOG_TYPE.LOG_TYPE_EXCEPTION);
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Reads the key=value lines of Config.ini, which lies beside the running program. Section
         /// lines and unknown keys are skipped; a missing file is logged and leaves the values empty.
         /// </summary>
