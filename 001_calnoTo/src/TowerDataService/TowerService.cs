@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using System.IO;
 using System.Text;
@@ -10,10 +11,17 @@ namespace TowerDataService
     // ReSharper disable once InconsistentNaming
     public class TowerService
     {
+        /// <summary>
+        /// The service's address: appSettings TowerDataUrl when set, else the public service. It is
+        /// read once, before System.Web is used: under Mono, HttpUtility replaces the configuration
+        /// system and appSettings read after that come back empty.
+        /// </summary>
+        private static readonly string ServiceUrl = ConfigurationManager.AppSettings["TowerDataUrl"] ?? "http://api10.towerdata.com/person?";
+
         // ReSharper disable once InconsistentNaming
         public static TowerResponse Call_API(string licenceKey, TowerRequest objRequest)
         {
-            string strUrl = "http://api10.towerdata.com/person?";
+            string strUrl = ServiceUrl;
             strUrl = strUrl + "license=" + licenceKey;
 
             if (!String.IsNullOrEmpty(objRequest.EmailAddress)) strUrl = strUrl + "&email=" + HttpUtility.UrlEncode(objRequest.EmailAddress);
