@@ -41,6 +41,16 @@ namespace calnoTo.Interface
         int ActiveSkinType { get; set; }
     }
     
+    /// <summary>
+    /// The views the skin chooser offers, with the values of GlobalConstants.DOCKVIEW and
+    /// MODERNVIEW that the user settings store.
+    /// </summary>
+    public enum SkinType
+    {
+        Default = 1,
+        AllTimeTop = 3
+    }
+
     public interface IActivationPreference
     {
         bool IsActivated { get; set; }

@@ -884,7 +884,7 @@ namespace dranoDex.Preferences.UserControls
             {
                 txtBlkInvalidEmail.Text = "";
                 objServiceRequest.EmailAddress = emailID.ToString().Trim();
-                objServiceRequest.Validate_Email = TowerDataService.ValidateEmail.BasicEmailCheck;
+                objServiceRequest.Validate_Email = TowerDataService.ValidateEmail.Email;
                 objServiceRequest.CorrectEmail = true;
                 objServiceRequest.TimeOut = 10;
                 TowerDataService.TowerResponse wsResponse = null;

@@ -8,11 +8,6 @@ using System.Windows.Documents;
 using calnoTo.Interface;
 using calnoTo.Utility;
 using calnoTo.Class;
-using calnoTo.Constants;
-using calnoTo.Properties;
-using calnoTo.BLL;
-using calnoTo.Widgets;
-using calnoTo.Hooks;
 
 namespace dranoDex.Preferences.UserControls
 {
