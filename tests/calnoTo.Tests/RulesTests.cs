@@ -43,7 +43,8 @@ namespace calnoTo.Tests
             XMLConfigFile config = new XMLConfigFile().LoadFromXML(Encrypted(
                 "<iyogitoolbarconfig><IS_DEMO_VERSION>y</IS_DEMO_VERSION><SubscriptionExpired>Y</SubscriptionExpired>" +
                 "<automatic_update state='yes'><daily>no</daily><monthly>no</monthly><atstartup>yes</atstartup></automatic_update>" +
-                "<Product_Name> selri3DTec=C3=A9 </Product_Name><Message_Center /><widgtlist>" +
+                "<Product_Name> selri3DTec=C3=A9 </Product_Name><Message_Center><automatic_update state='yes'>" +
+                "<daily>no</daily><monthly>yes</monthly><atstartup>no</atstartup></automatic_update></Message_Center><widgtlist>" +
                 "<widgetitem><id>1</id><ExecutionMode>Executable</ExecutionMode><RunAtStartup>y</RunAtStartup><IsHidden>yes</IsHidden></widgetitem>" +
                 "<widgetitem><id>2</id><ExecutionMode>URL widget</ExecutionMode><Dragable>n</Dragable><IsActivateNow>Y</IsActivateNow></widgetitem>" +
                 "</widgtlist></iyogitoolbarconfig>"));
@@ -51,6 +52,9 @@ namespace calnoTo.Tests
             // automatic_update with all three frequencies present is read.
             Assert.True(config.AutomaticUpdate);
             Assert.Equal(AutomaticUpdateCheck.atstartup, config.AutomaticUpdateCheck);
+            // The message center's automatic_update is read from its own frequencies.
+            Assert.True(config.AutomaticMsgFlash);
+            Assert.Equal(MessageFlashCheck.msg_monthly, config.MessageFlashCheck);
             // Top-level flags take only a lower-case "y"; widget flags take "y" or "Y", not "yes".
             Assert.True(config.IsDemoVer);
             Assert.False(config.SubscriptionExpired);
@@ -63,6 +67,20 @@ namespace calnoTo.Tests
             Assert.Equal("UserName", config.UserName);
             Assert.Equal(0, config.DisplayTheme);
             Assert.Equal("selriTecé", config.ProdName);
+        }
+
+        [Fact]
+        public void ToolbarConfigLoadsWithoutMessageCenterAndGivesNullWhenParsingFails()
+        {
+            InstallFolder.NewMain();
+            XMLConfigFile config = new XMLConfigFile().LoadFromXML(Encrypted(
+                "<iyogitoolbarconfig><validation><accesscode>111</accesscode></validation>" +
+                "<widgtlist><widgetitem><id>1</id><ExecutionMode>Executable</ExecutionMode></widgetitem></widgtlist></iyogitoolbarconfig>"));
+            Assert.Equal("111", config.AccessCode);
+            Assert.Single(config.WidgetItems);
+
+            Assert.Null(new XMLConfigFile().LoadFromXML(Encrypted(
+                "<iyogitoolbarconfig><DisplayTheme>dark</DisplayTheme><Message_Center /></iyogitoolbarconfig>")));
         }
 
         [Fact]

@@ -15,10 +15,10 @@ namespace calnoTo.Tests
         public void EncryptedFileReadsBack()
         {
             string path = Path.GetTempFileName();
-            File.WriteAllText(path, "<root>text</root>");
+            File.WriteAllText(path, "<root>Café €</root>");
             EncryptionUtil.EncryptFile(path);
-            Assert.NotEqual("<root>text</root>", File.ReadAllText(path));
-            Assert.Equal("<root>text</root>", EncryptionUtil.DecryptFile(path));
+            Assert.NotEqual("<root>Café €</root>", File.ReadAllText(path));
+            Assert.Equal("<root>Café €</root>", EncryptionUtil.DecryptFile(path));
         }
 
         [Fact]

@@ -102,8 +102,8 @@ namespace calnoTo.Class
 
                     objXmlConfig = new XMLConfigFile();
                     // From this point on, objXmlConfig is already assigned. If any later step
-                    // throws, the catch only logs, so the caller gets a partly filled object with
-                    // only the fields set before the failure, not null.
+                    // throws, the catch logs it and the caller gets null, not a partly filled
+                    // object.
                     XmlNode objSelritecNode = doc.SelectSingleNode("iyogitoolbarconfig");
                     //load config details
 
@@ -147,23 +147,23 @@ namespace calnoTo.Class
 
                     XmlNode node1 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center");
                                      
-                    objXmlConfig.MsgURL = node1.SelectSingleNode("Message_URL") == null ? string.Empty : node1.SelectSingleNode("Message_URL").InnerText;
+                    objXmlConfig.MsgURL = node1 == null || node1.SelectSingleNode("Message_URL") == null ? string.Empty : node1.SelectSingleNode("Message_URL").InnerText;
 
                     XmlNode node3 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center/automatic_update");
                     if (node3 != null)
                     {
                         objXmlConfig.AutomaticMsgFlash = string.IsNullOrEmpty(node3.Attributes.GetNamedItem("state").Value) ? false : node3.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
-                        if (node3.SelectSingleNode("daily") == null && node3.SelectSingleNode("monthly") == null && node3.SelectSingleNode("atstartup") == null)
+                        if (node3.SelectSingleNode("daily") != null && node3.SelectSingleNode("monthly") != null && node3.SelectSingleNode("atstartup") != null)
                         {
-                            if (node2.SelectSingleNode("daily").InnerText.Equals("yes"))
+                            if (node3.SelectSingleNode("daily").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_daily;
                             }
-                            else if (node2.SelectSingleNode("monthly").InnerText.Equals("yes"))
+                            else if (node3.SelectSingleNode("monthly").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_monthly;
                             }
-                            else if (node2.SelectSingleNode("atstartup").InnerText.Equals("yes"))
+                            else if (node3.SelectSingleNode("atstartup").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_atstartup;
                             }
@@ -376,9 +376,10 @@ namespace calnoTo.Class
                 string message = string.Format("{0}\r\n {1}   {2}   {3}\r\n{4}",
                         exp.Message, LineNo, MethodName, ClassName, exp.Source);
                 Utility.LogManager.WriteToFile(message, Utility.LOG_TYPE.LOG_TYPE_EXCEPTION);
+                objXmlConfig = null;
             }
 
-            // The result is null when the file was empty, partly filled after an exception, and
+            // The result is null when the file was empty or an exception was logged, and
             // complete otherwise.
             return objXmlConfig;
         }

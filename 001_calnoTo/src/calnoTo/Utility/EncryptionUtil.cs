@@ -30,7 +30,7 @@ namespace calnoTo.Utility
             CalvoMex.VOB.Blowfish blowfish = new CalvoMex.VOB.Blowfish(keySrc);
             byte[] decrypted = blowfish.Decrypt(buffer);
 
-            return utf8.GetString(decrypted);
+            return Encoding.UTF8.GetString(decrypted);
         }
 
 
@@ -42,7 +42,7 @@ namespace calnoTo.Utility
             ASCIIEncoding utf8 = new ASCIIEncoding();
             byte[] desVal = utf8.GetBytes("BLOWFISH_KEY_PLACEHOLDER");
             CalvoMex.VOB.Blowfish blowfish = new CalvoMex.VOB.Blowfish(desVal);
-            byte[] keySrc = utf8.GetBytes(sourceData);
+            byte[] keySrc = Encoding.UTF8.GetBytes(sourceData);
             keySrc = blowfish.Encrypt(keySrc);
 
             FileStream fs = new FileStream(xmlPath, System.IO.FileMode.OpenOrCreate);
