@@ -17,8 +17,8 @@ namespace calnoTo.Logic
         public const int WM_COPYDATA = 0x004A;
 
         /// <summary>
-        /// This field stays zero until a matching process is found, and it is never reset, so a
-        /// later failed lookup keeps the handle from the earlier one.
+        /// This field is cleared before each lookup, so it is nonzero only while a matching process
+        /// with a main window is running.
         /// </summary>
         private IntPtr destMainHandle;
 
@@ -44,6 +44,7 @@ namespace calnoTo.Logic
 
         private void InitializeApplication()
         {
+            destMainHandle = IntPtr.Zero;
             string exeName = GlobalVariables.MainObj.SdExeName;
             // Process names do not include ".exe", so it is removed before the lookup; this also
             // removes ".exe" in the middle of the name.

@@ -7,6 +7,8 @@ namespace calnoTo.Logic
 {
     public class OtherFunction
     {
+        private static readonly object lockObj = new object();
+
         public static void WriteWidgetItems(string filePath)
         {
             try
@@ -77,7 +79,6 @@ namespace calnoTo.Logic
                     }
                     xDoc.SelectSingleNode("iyogitoolbar_user_settings/widgetlist").AppendChild(widgetItemNode);
                 }
-                object lockObj = new object();
                 lock (lockObj)
                 {
                     xDoc.Save(filePath);

@@ -281,7 +281,7 @@ namespace calnoTo.Utility
             try
             {
                 RegistryKey rKey = Registry.LocalMachine;
-                RegistryKey reg = rKey.OpenSubKey(GlobalVariables.MainObj.ProductRegKey);
+                using RegistryKey reg = rKey.OpenSubKey(GlobalVariables.MainObj.ProductRegKey);
                 if (reg != null)
                 {
                     // The cast assumes the value is stored as a string. Any other registry type
@@ -639,7 +639,7 @@ namespace calnoTo.Utility
         public static int RunStartAtStartup(bool bStartup)
         {
             RegistryKey rKey;
-            RegistryKey pKey;
+            RegistryKey pKey = null;
             string szSDPath;
 
             try
@@ -684,6 +684,13 @@ namespace calnoTo.Utility
                 string szLogMessage = String.Format("{0}\r\n {1}   {2}   {3}\r\n{4}", ex.Message, iErrorLine.ToString(), szMethodName, szClassName, ex.Source);
                 LogManager.WriteToFile(szLogMessage, LOG_TYPE.LOG_TYPE_EXCEPTION);
             }
+            finally
+            {
+                if (pKey != null)
+                {
+                    pKey.Close();
+                }
+            }
             return 1;
         }
 
@@ -702,6 +709,7 @@ namespace calnoTo.Utility
                 if (reg != null)
                 {
                     string szInstallDate = (string)reg.GetValue("InstallationDate");
+                    reg.Close();
                     if (szInstallDate != null && szInstallDate.Length > 0)
                     {
                         bRetVal = true;
@@ -718,6 +726,7 @@ namespace calnoTo.Utility
                     if (reg != null)
                     {
                         string szInstallDate = (string)reg.GetValue("InstallationDate");
+                        reg.Close();
                         if (szInstallDate != null && szInstallDate.Length > 0)
                         {
                             bRetVal = false;
