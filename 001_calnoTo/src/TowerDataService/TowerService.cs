@@ -44,11 +44,18 @@ namespace TowerDataService
                 strUrl += "&correct=email";
 
             var webRequest  = (HttpWebRequest)WebRequest.Create(strUrl);
-            var webResponse = (HttpWebResponse)webRequest.GetResponse();
-
-            Encoding encode = Encoding.GetEncoding(1252);
-            var readStream  = new StreamReader(webResponse.GetResponseStream(), encode);
-            string mainData = readStream.ReadToEnd();
+            // TimeOut is in seconds; 0 keeps the request's default.
+            if (objRequest.TimeOut > 0) webRequest.Timeout = objRequest.TimeOut * 1000;
+            string mainData;
+            using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
+            {
+                // The charset the reply names, else Windows-1252.
+                Encoding encode = String.IsNullOrEmpty(webResponse.CharacterSet) ? Encoding.GetEncoding(1252) : Encoding.GetEncoding(webResponse.CharacterSet);
+                using (var readStream  = new StreamReader(webResponse.GetResponseStream(), encode))
+                {
+                    mainData = readStream.ReadToEnd();
+                }
+            }
 
             var serializer     = new JavaScriptSerializer();
             TowerResponse resVal;
@@ -56,13 +63,10 @@ namespace TowerDataService
             {
                 resVal = serializer.Deserialize<TowerResponse>(mainData);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw new NotImplementedException("Response from the server was null.");
+                throw new FormatException("The response from the server could not be read.", ex);
             }
-
-            webResponse.Close();
-            readStream .Close();
 
             return resVal;
         }
