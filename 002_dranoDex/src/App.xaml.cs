@@ -318,7 +318,7 @@ namespace dranoDex
                 RegistryKey rk = Registry.LocalMachine;
                 // The key is opened under HKLM for reading. If the key is missing, execution drops
                 // through to return an empty string, and langType is left unchanged.
-                RegistryKey rk1 = rk.OpenSubKey(GlobalVariables.MainObj.ProductRegKey);
+                using RegistryKey rk1 = rk.OpenSubKey(GlobalVariables.MainObj.ProductRegKey);
                 if (rk1 != null)
                 {
                     // The cast fails if Language is not stored as a string value. That exception

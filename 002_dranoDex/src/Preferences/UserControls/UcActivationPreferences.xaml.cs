@@ -897,7 +897,7 @@ namespace dranoDex.Preferences.UserControls
                 catch (Exception ex)
                 {
                     isTDNotResponse = 1;
-                    wsResponse.status_code = 0;
+                    wsResponse = new TowerDataService.TowerResponse { status_code = 0 };
                     LogManager.WriteToFile(" exception in call td api error= " + ex.Message, LOG_TYPE.ERROR);
                 }
                 if (wsResponse.status_code == 10)
@@ -987,7 +987,7 @@ namespace dranoDex.Preferences.UserControls
                 }
 
 
-                string strMsg = "statusCode= " + wsResponse.status_code + " ,ok: " + OK + " ,validation_level: " + wsResponse.email.validation_level + " ,emailstatus_code:" + wsResponse.email.status_code + " ,emailstatus_desc: " + wsResponse.email.status_desc + ",emailaddress: " + wsResponse.email.address + ",emailusername: " + wsResponse.email.username + ",emaildomain: " + wsResponse.email.domain + ",isEmailValid: " + isEmailValid;
+                string strMsg = "statusCode= " + wsResponse.status_code + " ,ok: " + OK + " ,validation_level: " + wsResponse.email?.validation_level + " ,emailstatus_code:" + wsResponse.email?.status_code + " ,emailstatus_desc: " + wsResponse.email?.status_desc + ",emailaddress: " + wsResponse.email?.address + ",emailusername: " + wsResponse.email?.username + ",emaildomain: " + wsResponse.email?.domain + ",isEmailValid: " + isEmailValid;
 
                 LogManager.WriteToFile("Get email info from Towering data= " + strMsg, LOG_TYPE.DEBUG);
 
@@ -1680,7 +1680,7 @@ namespace dranoDex.Preferences.UserControls
                                 return;
                             }
                         }
-                        if (isEmailValid == 1 && countAttempt == 3)
+                        if (isEmailValid == 1 && countAttempt == 3 && !m_oWorker.IsBusy)
                         {
                             LogManager.WriteToFile("LockControls = 2", LOG_TYPE.DEBUG);
                             LockControls(false);
@@ -1765,6 +1765,7 @@ namespace dranoDex.Preferences.UserControls
                                     LogManager.WriteToFile("LockControls = 1", LOG_TYPE.DEBUG);
                                     LockControls(false);
                                     m_oWorker.RunWorkerAsync();
+                                    return;
                                 }
                                 catch (Exception ex)
                                 {
@@ -1852,12 +1853,14 @@ namespace dranoDex.Preferences.UserControls
         {
             try
             {
+                // Only the activation call runs on the worker thread; the page is read and updated
+                // on the UI thread.
+                string accessCode = (string)this.Dispatcher.Invoke((Func<string>)(() => txtEntAccessCode.Text.Trim()));
+                IsActivateNow = false;
+                string errorMessage = string.Empty;
+                IsSucceed = SDActivation.StartActivation(SDActivation.SDActivate, accessCode, ref errorMessage);
                 this.Dispatcher.Invoke((Action)(() =>
                     {
-                        IsActivateNow = false;
-                        string errorMessage = string.Empty;
-                        IsSucceed = SDActivation.StartActivation(SDActivation.SDActivate, txtEntAccessCode.Text.Trim(), ref errorMessage);                        
-                        
                         if (IsSucceed)
                         {
                             IsActivateNow = true;
