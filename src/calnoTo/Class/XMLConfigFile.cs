@@ -115,24 +115,24 @@ namespace calnoTo.Class
                     // parse.
                     objXmlConfig.OnlineStatusInterval = objSelritecNode.SelectSingleNode("Online_Status_Interval") == null || string.IsNullOrEmpty(objSelritecNode.SelectSingleNode("Online_Status_Interval").InnerText) ? 0 : Convert.ToInt32(objSelritecNode.SelectSingleNode("Online_Status_Interval").InnerText);
                     
-                    XmlNode node2 = doc.SelectSingleNode("iyogitoolbarconfig/automatic_update");
-                    if (node2 != null)
+                    XmlNode autoUpdateNode = doc.SelectSingleNode("iyogitoolbarconfig/automatic_update");
+                    if (autoUpdateNode != null)
                     {
                         // The state attribute is compared case-sensitively with "yes". Any other
                         // value, such as "Yes", gives false.
-                        objXmlConfig.AutomaticUpdate = string.IsNullOrEmpty(node2.Attributes.GetNamedItem("state").Value) ? false : node2.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
-                        if (node2.SelectSingleNode("daily") != null && node2.SelectSingleNode("monthly") != null && node2.SelectSingleNode("atstartup") != null)
+                        objXmlConfig.AutomaticUpdate = string.IsNullOrEmpty(autoUpdateNode.Attributes.GetNamedItem("state").Value) ? false : autoUpdateNode.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
+                        if (autoUpdateNode.SelectSingleNode("daily") != null && autoUpdateNode.SelectSingleNode("monthly") != null && autoUpdateNode.SelectSingleNode("atstartup") != null)
                         {
                             // daily is checked before monthly, so when both say "yes", daily wins.
-                            if (node2.SelectSingleNode("daily").InnerText.Equals("yes"))
+                            if (autoUpdateNode.SelectSingleNode("daily").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.daily;
                             }
-                            else if (node2.SelectSingleNode("monthly").InnerText.Equals("yes"))
+                            else if (autoUpdateNode.SelectSingleNode("monthly").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.monthly;
                             }
-                            else if (node2.SelectSingleNode("atstartup").InnerText.Equals("yes"))
+                            else if (autoUpdateNode.SelectSingleNode("atstartup").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.AutomaticUpdateCheck = Class.AutomaticUpdateCheck.atstartup;
                             }
@@ -145,25 +145,25 @@ namespace calnoTo.Class
                     objXmlConfig.ProdName = objXmlConfig.ProdName.Replace("3D", "");
                     objXmlConfig.ProdName = Utility.Utility.DecodeFromUTF8(objXmlConfig.ProdName.Trim());
 
-                    XmlNode node1 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center");
+                    XmlNode msgCenterNode = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center");
                                      
-                    objXmlConfig.MsgURL = node1 == null || node1.SelectSingleNode("Message_URL") == null ? string.Empty : node1.SelectSingleNode("Message_URL").InnerText;
+                    objXmlConfig.MsgURL = msgCenterNode == null || msgCenterNode.SelectSingleNode("Message_URL") == null ? string.Empty : msgCenterNode.SelectSingleNode("Message_URL").InnerText;
 
-                    XmlNode node3 = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center/automatic_update");
-                    if (node3 != null)
+                    XmlNode msgAutoUpdateNode = doc.SelectSingleNode("iyogitoolbarconfig/Message_Center/automatic_update");
+                    if (msgAutoUpdateNode != null)
                     {
-                        objXmlConfig.AutomaticMsgFlash = string.IsNullOrEmpty(node3.Attributes.GetNamedItem("state").Value) ? false : node3.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
-                        if (node3.SelectSingleNode("daily") != null && node3.SelectSingleNode("monthly") != null && node3.SelectSingleNode("atstartup") != null)
+                        objXmlConfig.AutomaticMsgFlash = string.IsNullOrEmpty(msgAutoUpdateNode.Attributes.GetNamedItem("state").Value) ? false : msgAutoUpdateNode.Attributes.GetNamedItem("state").Value.Equals("yes") ? true : false;
+                        if (msgAutoUpdateNode.SelectSingleNode("daily") != null && msgAutoUpdateNode.SelectSingleNode("monthly") != null && msgAutoUpdateNode.SelectSingleNode("atstartup") != null)
                         {
-                            if (node3.SelectSingleNode("daily").InnerText.Equals("yes"))
+                            if (msgAutoUpdateNode.SelectSingleNode("daily").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_daily;
                             }
-                            else if (node3.SelectSingleNode("monthly").InnerText.Equals("yes"))
+                            else if (msgAutoUpdateNode.SelectSingleNode("monthly").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_monthly;
                             }
-                            else if (node3.SelectSingleNode("atstartup").InnerText.Equals("yes"))
+                            else if (msgAutoUpdateNode.SelectSingleNode("atstartup").InnerText.Equals("yes"))
                             {
                                 objXmlConfig.MessageFlashCheck = MessageFlashCheck.msg_atstartup;
                             }
@@ -181,13 +181,13 @@ namespace calnoTo.Class
                     objXmlConfig.AccessCode = valNode == null || valNode.SelectSingleNode("accesscode") == null ? string.Empty : valNode.SelectSingleNode("accesscode").InnerText;
                     //load subscription details 
 
-                    XmlNode SlisNode = doc.SelectSingleNode("iyogitoolbarconfig/validation/subscriptionlist/subscriptiDeatils");
+                    XmlNode subscriptionNode = doc.SelectSingleNode("iyogitoolbarconfig/validation/subscriptionlist/subscriptiDeatils");
                     // When there is no subscription details node, SubscriptionDesc,
                     // SubscriptionCode and ProductCode stay null rather than empty.
-                    if (SlisNode != null)
+                    if (subscriptionNode != null)
                     {
-                        objXmlConfig.SubscriptionDesc = SlisNode.SelectSingleNode("subscriptiondes") == null ? string.Empty : SlisNode.SelectSingleNode("subscriptiondes").InnerText;
-                        objXmlConfig.SubscriptionCode = SlisNode.SelectSingleNode("subscriptioncode") == null ? string.Empty : SlisNode.SelectSingleNode("subscriptioncode").InnerText;
+                        objXmlConfig.SubscriptionDesc = subscriptionNode.SelectSingleNode("subscriptiondes") == null ? string.Empty : subscriptionNode.SelectSingleNode("subscriptiondes").InnerText;
+                        objXmlConfig.SubscriptionCode = subscriptionNode.SelectSingleNode("subscriptioncode") == null ? string.Empty : subscriptionNode.SelectSingleNode("subscriptioncode").InnerText;
 
                         //added to check whether user registered with widget
                         if (!string.IsNullOrEmpty(objXmlConfig.SubscriptionCode))
@@ -198,7 +198,7 @@ namespace calnoTo.Class
                             calnoTo.Utility.GlobalVariables.MainObj.SDRegistered = true;
                         }
 
-                        objXmlConfig.ProductCode = SlisNode.SelectSingleNode("productCode") == null ? string.Empty : SlisNode.SelectSingleNode("productCode").InnerText;
+                        objXmlConfig.ProductCode = subscriptionNode.SelectSingleNode("productCode") == null ? string.Empty : subscriptionNode.SelectSingleNode("productCode").InnerText;
                     }
                     objXmlConfig.WidgetInstallationDateTime = objSelritecNode.SelectSingleNode("InstalltionDate") == null ? string.Empty : objSelritecNode.SelectSingleNode("InstalltionDate").InnerText;
                     objXmlConfig.UserClass = objSelritecNode.SelectSingleNode("userclass") == null ? string.Empty : objSelritecNode.SelectSingleNode("userclass").InnerText;
@@ -243,19 +243,19 @@ namespace calnoTo.Class
 
                     // SelectNodes returns an empty list when nothing matches, so WidgetItems
                     // becomes an empty list, not null, whenever parsing gets this far.
-                    XmlNodeList nodeWidget3 = doc.SelectNodes("iyogitoolbarconfig/widgtlist/widgetitem");
-                    if (nodeWidget3 != null)
+                    XmlNodeList widgetNodes = doc.SelectNodes("iyogitoolbarconfig/widgtlist/widgetitem");
+                    if (widgetNodes != null)
                     {
                         List<WidgetItem> list = new List<WidgetItem>();
-                        foreach (XmlNode node4 in nodeWidget3)
+                        foreach (XmlNode widgetNode in widgetNodes)
                         {
                             WidgetItem item = new WidgetItem();
                             // The ID is parsed with the current culture's number format. A missing
                             // id gives 0, so several items can share ID 0.
-                            item.ID = node4.SelectSingleNode("id") == null ? 0 : Convert.ToDouble(node4.SelectSingleNode("id").InnerText);
-                            item.ExecutionMode = node4.SelectSingleNode("ExecutionMode") == null ? string.Empty : node4.SelectSingleNode("ExecutionMode").InnerText;
-                            item.Name = node4.SelectSingleNode("name") == null ? string.Empty : Utility.Utility.DecodeFromUTF8(node4.SelectSingleNode("name").InnerText);
-                            item.WidgetDetails = node4.SelectSingleNode("WidgetDetails")==null ? string.Empty : Utility.Utility.DecodeFromUTF8(node4.SelectSingleNode("WidgetDetails").InnerText);
+                            item.ID = widgetNode.SelectSingleNode("id") == null ? 0 : Convert.ToDouble(widgetNode.SelectSingleNode("id").InnerText);
+                            item.ExecutionMode = widgetNode.SelectSingleNode("ExecutionMode") == null ? string.Empty : widgetNode.SelectSingleNode("ExecutionMode").InnerText;
+                            item.Name = widgetNode.SelectSingleNode("name") == null ? string.Empty : Utility.Utility.DecodeFromUTF8(widgetNode.SelectSingleNode("name").InnerText);
+                            item.WidgetDetails = widgetNode.SelectSingleNode("WidgetDetails")==null ? string.Empty : Utility.Utility.DecodeFromUTF8(widgetNode.SelectSingleNode("WidgetDetails").InnerText);
                             // The mode is trimmed and then compared case-sensitively. An item
                             // whose mode matches none of the three constants is still added, with
                             // clsWidgetStatic, clsWidgetExe and clsWidgetURL all null, so readers
@@ -265,97 +265,97 @@ namespace calnoTo.Class
                                 item.clsWidgetStatic = new WIDGET_STATIC();
                                 // Percent escapes are decoded; for example "a%20b.ico" becomes "a
                                 // b.ico".
-                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
-                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
-                                item.clsWidgetStatic.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+                                item.Iconfile = widgetNode.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = widgetNode.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.clsWidgetStatic.Status = widgetNode.SelectSingleNode("status") == null ? string.Empty : widgetNode.SelectSingleNode("status").InnerText;
                             }
                             else if (item.ExecutionMode.Trim().Equals(Utility.GlobalConstants.WIDGETYPE_EXEC))
                             {
                                 item.clsWidgetExe = new WIDGET_EXECUTABLE();
-                                item.MasterInstallerCode = node4.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : node4.SelectSingleNode("MasterInstallerCode").InnerText;
-                                item.InstallerCode = node4.SelectSingleNode("InstallerCode") == null ? string.Empty : node4.SelectSingleNode("InstallerCode").InnerText;
-                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
-                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
-                                item.clsWidgetExe.SetupFileUrl = node4.SelectSingleNode("SetupFile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("SetupFile").InnerText);
-                                item.clsWidgetExe.SecSetupFileUrl = node4.SelectSingleNode("Sec_SetupFile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_SetupFile").InnerText);
+                                item.MasterInstallerCode = widgetNode.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : widgetNode.SelectSingleNode("MasterInstallerCode").InnerText;
+                                item.InstallerCode = widgetNode.SelectSingleNode("InstallerCode") == null ? string.Empty : widgetNode.SelectSingleNode("InstallerCode").InnerText;
+                                item.Iconfile = widgetNode.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = widgetNode.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.clsWidgetExe.SetupFileUrl = widgetNode.SelectSingleNode("SetupFile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("SetupFile").InnerText);
+                                item.clsWidgetExe.SecSetupFileUrl = widgetNode.SelectSingleNode("Sec_SetupFile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("Sec_SetupFile").InnerText);
 
-                                item.Productcode = node4.SelectSingleNode("Productcode") == null ? string.Empty : node4.SelectSingleNode("Productcode").InnerText;
-                                item.clsWidgetExe.InstallFolderPath = node4.SelectSingleNode("InstallFolder") == null ? string.Empty : node4.SelectSingleNode("InstallFolder").InnerText;
+                                item.Productcode = widgetNode.SelectSingleNode("Productcode") == null ? string.Empty : widgetNode.SelectSingleNode("Productcode").InnerText;
+                                item.clsWidgetExe.InstallFolderPath = widgetNode.SelectSingleNode("InstallFolder") == null ? string.Empty : widgetNode.SelectSingleNode("InstallFolder").InnerText;
                                 // Y flags are compared after ToUpper, so "y" and "Y" are true and
                                 // anything else, including "yes", is false.
-                                item.clsWidgetExe.AbsolutePath = node4.SelectSingleNode("AbsolutePath") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AbsolutePath").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.ExecutionPath = node4.SelectSingleNode("ExecutionPath") == null ? string.Empty : node4.SelectSingleNode("ExecutionPath").InnerText;
-                                item.clsWidgetExe.CommandLine = node4.SelectSingleNode("CommandLine") == null ? string.Empty : node4.SelectSingleNode("CommandLine").InnerText;
-                                item.clsWidgetExe.UninstallExeName = node4.SelectSingleNode("UninstallExeName") == null ? string.Empty : node4.SelectSingleNode("UninstallExeName").InnerText;
-                                item.clsWidgetExe.UninstallCommandLine = node4.SelectSingleNode("UninstallCommandLine") == null ? string.Empty : node4.SelectSingleNode("UninstallCommandLine").InnerText;
-                                item.clsWidgetExe.RunAtStartup = node4.SelectSingleNode("RunAtStartup") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RunAtStartup").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.Version = node4.SelectSingleNode("Version") == null ? string.Empty : node4.SelectSingleNode("Version").InnerText;
+                                item.clsWidgetExe.AbsolutePath = widgetNode.SelectSingleNode("AbsolutePath") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("AbsolutePath").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.ExecutionPath = widgetNode.SelectSingleNode("ExecutionPath") == null ? string.Empty : widgetNode.SelectSingleNode("ExecutionPath").InnerText;
+                                item.clsWidgetExe.CommandLine = widgetNode.SelectSingleNode("CommandLine") == null ? string.Empty : widgetNode.SelectSingleNode("CommandLine").InnerText;
+                                item.clsWidgetExe.UninstallExeName = widgetNode.SelectSingleNode("UninstallExeName") == null ? string.Empty : widgetNode.SelectSingleNode("UninstallExeName").InnerText;
+                                item.clsWidgetExe.UninstallCommandLine = widgetNode.SelectSingleNode("UninstallCommandLine") == null ? string.Empty : widgetNode.SelectSingleNode("UninstallCommandLine").InnerText;
+                                item.clsWidgetExe.RunAtStartup = widgetNode.SelectSingleNode("RunAtStartup") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("RunAtStartup").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.Version = widgetNode.SelectSingleNode("Version") == null ? string.Empty : widgetNode.SelectSingleNode("Version").InnerText;
                                 // A non-numeric size throws and ends the whole parse, not just
                                 // this item.
-                                item.clsWidgetExe.ComponentSize = node4.SelectSingleNode("ComponentSize") == null ? 0 : Convert.ToInt64(node4.SelectSingleNode("ComponentSize").InnerText);
-                                item.clsWidgetExe.InstallerStatus = node4.SelectSingleNode("InstallerStatus") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("InstallerStatus").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.SuccessCode = node4.SelectSingleNode("SuccessCode") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("SuccessCode").InnerText);
-                                item.clsWidgetExe.IsDynamicURL = node4.SelectSingleNode("isDynamic") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("isDynamic").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.DynamicFileName = node4.SelectSingleNode("dynamicFileName") == null ? string.Empty : node4.SelectSingleNode("dynamicFileName").InnerText;
-                                item.clsWidgetExe.InactiveURL = node4.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("InactiveURL").InnerText);
-                                item.clsWidgetExe.CurrentDownloadStatus = node4.SelectSingleNode("CurrentDownloadStatus") == null ? string.Empty : node4.SelectSingleNode("CurrentDownloadStatus").InnerText;
-                                item.clsWidgetExe.Retries = node4.SelectSingleNode("NoOfRetries") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("NoOfRetries").InnerText);
-                                item.clsWidgetExe.UninstallStatus = node4.SelectSingleNode("UninstallStatus") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("UninstallStatus").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.RebootAfterInstall = node4.SelectSingleNode("RestartOnInstall") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RestartOnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.RebootAfterUnInstall = node4.SelectSingleNode("RestartOnUnInstall") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("RestartOnUnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetExe.Retained = node4.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.ComponentSize = widgetNode.SelectSingleNode("ComponentSize") == null ? 0 : Convert.ToInt64(widgetNode.SelectSingleNode("ComponentSize").InnerText);
+                                item.clsWidgetExe.InstallerStatus = widgetNode.SelectSingleNode("InstallerStatus") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("InstallerStatus").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.SuccessCode = widgetNode.SelectSingleNode("SuccessCode") == null ? 0 : Convert.ToInt32(widgetNode.SelectSingleNode("SuccessCode").InnerText);
+                                item.clsWidgetExe.IsDynamicURL = widgetNode.SelectSingleNode("isDynamic") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("isDynamic").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.DynamicFileName = widgetNode.SelectSingleNode("dynamicFileName") == null ? string.Empty : widgetNode.SelectSingleNode("dynamicFileName").InnerText;
+                                item.clsWidgetExe.InactiveURL = widgetNode.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("InactiveURL").InnerText);
+                                item.clsWidgetExe.CurrentDownloadStatus = widgetNode.SelectSingleNode("CurrentDownloadStatus") == null ? string.Empty : widgetNode.SelectSingleNode("CurrentDownloadStatus").InnerText;
+                                item.clsWidgetExe.Retries = widgetNode.SelectSingleNode("NoOfRetries") == null ? 0 : Convert.ToInt32(widgetNode.SelectSingleNode("NoOfRetries").InnerText);
+                                item.clsWidgetExe.UninstallStatus = widgetNode.SelectSingleNode("UninstallStatus") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("UninstallStatus").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.RebootAfterInstall = widgetNode.SelectSingleNode("RestartOnInstall") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("RestartOnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.RebootAfterUnInstall = widgetNode.SelectSingleNode("RestartOnUnInstall") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("RestartOnUnInstall").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.Retained = widgetNode.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
                                 // A missing key gives 0, which is outside the 1 to 5 scopes listed
                                 // on InstallRegistryKey and differs from the constructor's 1.
-                                item.clsWidgetExe.InstallRegistryKey = node4.SelectSingleNode("InstallRegistryKey") == null ? 0 : Convert.ToInt32(node4.SelectSingleNode("InstallRegistryKey").InnerText);
-                                item.clsWidgetExe.InstallRegistrySubKey = node4.SelectSingleNode("InstallRegistrySubKey") == null ? string.Empty : node4.SelectSingleNode("InstallRegistrySubKey").InnerText;
-                                item.clsWidgetExe.InstallRegistryValue = node4.SelectSingleNode("InstallRegistryValue") == null ? string.Empty : node4.SelectSingleNode("InstallRegistryValue").InnerText;
+                                item.clsWidgetExe.InstallRegistryKey = widgetNode.SelectSingleNode("InstallRegistryKey") == null ? 0 : Convert.ToInt32(widgetNode.SelectSingleNode("InstallRegistryKey").InnerText);
+                                item.clsWidgetExe.InstallRegistrySubKey = widgetNode.SelectSingleNode("InstallRegistrySubKey") == null ? string.Empty : widgetNode.SelectSingleNode("InstallRegistrySubKey").InnerText;
+                                item.clsWidgetExe.InstallRegistryValue = widgetNode.SelectSingleNode("InstallRegistryValue") == null ? string.Empty : widgetNode.SelectSingleNode("InstallRegistryValue").InnerText;
                                 //item.IsDragable
-                                item.IsDragable = node4.SelectSingleNode("Dragable") == null ? true : Convert.ToBoolean(node4.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsDragable = widgetNode.SelectSingleNode("Dragable") == null ? true : Convert.ToBoolean(widgetNode.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
                                 //item.IsAllowedAfterSubsExpire
-                                item.IsAllowedAfterSubsExpire = node4.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsAllowedAfterSubsExpire = widgetNode.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
                                 //item.IsHidden
-                                item.IsHidden = node4.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsHidden = widgetNode.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
                                 //IsX64Complaint
-                                item.clsWidgetExe.IsX64Compliant = node4.SelectSingleNode("IsX64Compliant") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsX64Compliant").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetExe.IsX64Compliant = widgetNode.SelectSingleNode("IsX64Compliant") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsX64Compliant").InnerText.ToUpper().Equals("Y") ? true : false);
                                 // Each widget kind keeps its status on its own sub-object, not on
                                 // WidgetItem.
-                                item.clsWidgetExe.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+                                item.clsWidgetExe.Status = widgetNode.SelectSingleNode("status") == null ? string.Empty : widgetNode.SelectSingleNode("status").InnerText;
                             }
                             else if (item.ExecutionMode.Trim().Equals(Utility.GlobalConstants.WIDGETYPE_WEB))
                             {
                                 item.clsWidgetURL = new WIDGET_WEBURL();
-                                item.MasterInstallerCode = node4.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : node4.SelectSingleNode("MasterInstallerCode").InnerText;
-                                item.InstallerCode = node4.SelectSingleNode("InstallerCode") == null ? string.Empty : node4.SelectSingleNode("InstallerCode").InnerText;
-                                item.Iconfile = node4.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("iconfile").InnerText);
-                                item.SecIconfile = node4.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("Sec_iconfile").InnerText);
-                                item.Productcode = node4.SelectSingleNode("Productcode") == null ? string.Empty : node4.SelectSingleNode("Productcode").InnerText;
+                                item.MasterInstallerCode = widgetNode.SelectSingleNode("MasterInstallerCode") == null ? string.Empty : widgetNode.SelectSingleNode("MasterInstallerCode").InnerText;
+                                item.InstallerCode = widgetNode.SelectSingleNode("InstallerCode") == null ? string.Empty : widgetNode.SelectSingleNode("InstallerCode").InnerText;
+                                item.Iconfile = widgetNode.SelectSingleNode("iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("iconfile").InnerText);
+                                item.SecIconfile = widgetNode.SelectSingleNode("Sec_iconfile") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("Sec_iconfile").InnerText);
+                                item.Productcode = widgetNode.SelectSingleNode("Productcode") == null ? string.Empty : widgetNode.SelectSingleNode("Productcode").InnerText;
 
-                                item.clsWidgetURL.TargetURL = node4.SelectSingleNode("targeturl") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("targeturl").InnerText);
-                                item.clsWidgetURL.AccessRight = node4.SelectSingleNode("accessright") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("accessright").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetURL.AccessRightActionURL = node4.SelectSingleNode("action_rights") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("action_rights").InnerText);
-                                item.clsWidgetURL.Version = node4.SelectSingleNode("Version") == null ? string.Empty : node4.SelectSingleNode("Version").InnerText;
+                                item.clsWidgetURL.TargetURL = widgetNode.SelectSingleNode("targeturl") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("targeturl").InnerText);
+                                item.clsWidgetURL.AccessRight = widgetNode.SelectSingleNode("accessright") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("accessright").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.AccessRightActionURL = widgetNode.SelectSingleNode("action_rights") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("action_rights").InnerText);
+                                item.clsWidgetURL.Version = widgetNode.SelectSingleNode("Version") == null ? string.Empty : widgetNode.SelectSingleNode("Version").InnerText;
 
-                                item.clsWidgetURL.InactiveURL = node4.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(node4.SelectSingleNode("InactiveURL").InnerText);
+                                item.clsWidgetURL.InactiveURL = widgetNode.SelectSingleNode("InactiveURL") == null ? string.Empty : Uri.UnescapeDataString(widgetNode.SelectSingleNode("InactiveURL").InnerText);
 
-                                item.clsWidgetURL.IsRetained = node4.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetURL.MessageWidget = node4.SelectSingleNode("IsMessageApp") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsMessageApp").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.IsRetained = widgetNode.SelectSingleNode("IsRetained") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsRetained").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.MessageWidget = widgetNode.SelectSingleNode("IsMessageApp") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsMessageApp").InnerText.ToUpper().Equals("Y") ? true : false);
                                 // This is the same rule as in the executable branch: a missing
                                 // Dragable node means draggable.
-                                item.IsDragable = node4.SelectSingleNode("Dragable") == null || Convert.ToBoolean(node4.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.IsAllowedAfterSubsExpire = node4.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsDragable = widgetNode.SelectSingleNode("Dragable") == null || Convert.ToBoolean(widgetNode.SelectSingleNode("Dragable").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsAllowedAfterSubsExpire = widgetNode.SelectSingleNode("AllowPostSubscription") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("AllowPostSubscription").InnerText.ToUpper().Equals("Y") ? true : false);
 
-                                item.clsWidgetURL.IsSecure = node4.SelectSingleNode("IsSecure") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsSecure").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.IsHidden = node4.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(node4.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
-                                item.clsWidgetURL.Status = node4.SelectSingleNode("status") == null ? string.Empty : node4.SelectSingleNode("status").InnerText;
+                                item.clsWidgetURL.IsSecure = widgetNode.SelectSingleNode("IsSecure") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsSecure").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.IsHidden = widgetNode.SelectSingleNode("IsHidden") == null ? false : Convert.ToBoolean(widgetNode.SelectSingleNode("IsHidden").InnerText.ToUpper().Equals("Y") ? true : false);
+                                item.clsWidgetURL.Status = widgetNode.SelectSingleNode("status") == null ? string.Empty : widgetNode.SelectSingleNode("status").InnerText;
 
-                                if (node4.SelectSingleNode("IsActivateNow") != null)
+                                if (widgetNode.SelectSingleNode("IsActivateNow") != null)
                                 {
                                     // A web widget becomes active now only when the user is
                                     // registered (SDRegistered, set above from a non-empty
                                     // subscriptioncode or earlier) and the node says Y or y. When
                                     // the IsActivateNow node is absent, the constructor's false
                                     // stays.
-                                    item.IsActivateNow = Utility.GlobalVariables.MainObj.SDRegistered && Convert.ToBoolean(node4.SelectSingleNode("IsActivateNow").InnerText.ToUpper().Equals("Y") ? true : false);
+                                    item.IsActivateNow = Utility.GlobalVariables.MainObj.SDRegistered && Convert.ToBoolean(widgetNode.SelectSingleNode("IsActivateNow").InnerText.ToUpper().Equals("Y") ? true : false);
                                 }
                             }
                             // Items keep file order. Duplicates are not filtered.
