@@ -29,7 +29,7 @@ namespace dranoDex.Preferences.UserControls
         private int countAttempt;
         private int isInvalid;
         private int flagCorrect;
-        private int isEmailValid1;
+        private int flagRecheckEmail;
         private int flagTD;
         private int flagPhone;
         private int flagResultEmail;
@@ -1075,12 +1075,12 @@ namespace dranoDex.Preferences.UserControls
         private int ValidateAlphaNumeric(string txtValue)
         {
             int flagResult = 0;
-            string attern = @"^[a-zA-Z0-9]*$";
+            string pattern = @"^[a-zA-Z0-9]*$";
             if (string.IsNullOrEmpty(txtValue))
             {
                 return flagResult;
             }
-            if (Regex.IsMatch(txtValue, attern))
+            if (Regex.IsMatch(txtValue, pattern))
             {
                 flagResult = 1;
             }
@@ -1167,7 +1167,7 @@ namespace dranoDex.Preferences.UserControls
                 {
                     InValidEmailCtlVisibility();
                     btnSave.Content = CultureResources.Resources.Preferences_Activate_Save;
-                    isEmailValid1 = 3;
+                    flagRecheckEmail = 3;
                     flagTryToSaveUserdata = 1;
                     txtEmail.SetResourceReference(StyleProperty, "TextActivateWhite");
                     txtPhone.SetResourceReference(StyleProperty, "TextActivateWhite");
@@ -1176,7 +1176,7 @@ namespace dranoDex.Preferences.UserControls
                 {
                     btnSave.Content = CultureResources.Resources.Preferences_Activate_Update;
 
-                    isEmailValid1 = 0;
+                    flagRecheckEmail = 0;
                     if (flagTD == 0)
                     {
                         txtBlkCorrectInfo.Foreground = System.Windows.Media.Brushes.Black;
@@ -1648,9 +1648,9 @@ namespace dranoDex.Preferences.UserControls
                 {
                     if (GlobalConstants.oldEmailID != txtEmail.Text)
                     {
-                        isEmailValid1 = 3;
+                        flagRecheckEmail = 3;
                     }
-                    if (isEmailValid1 == 3)
+                    if (flagRecheckEmail == 3)
                     {
                         CheckValidEmail(txtEmail.Text);
                         if (isEmailValid == 1)
@@ -1709,7 +1709,7 @@ namespace dranoDex.Preferences.UserControls
                                 LogManager.WriteToFile("end lock control = f", LOG_TYPE.DEBUG);
                                 m_oWorker.RunWorkerAsync();
                                 LogManager.WriteToFile("end activation 1  = ", LOG_TYPE.DEBUG);
-                                isEmailValid1 = 0;
+                                flagRecheckEmail = 0;
                             }
                             else
                             {
@@ -1719,7 +1719,7 @@ namespace dranoDex.Preferences.UserControls
                                 LogManager.WriteToFile("LockControls = 3", LOG_TYPE.DEBUG);
                                 LockControls(false);
                                 m_oWorker.RunWorkerAsync();
-                                isEmailValid1 = 0;
+                                flagRecheckEmail = 0;
                             }
                         }
                         else if (isTDNotResponse == 1)
@@ -1737,7 +1737,7 @@ namespace dranoDex.Preferences.UserControls
                         {
                             try
                             {
-                                isEmailValid1 = 0;
+                                flagRecheckEmail = 0;
                                 string strMsg1 = "After Update Activation emailid isstill  not valid as per Towering data emailId= " + txtEmail.Text + " ,isEmailValid" + isEmailValid;
 
                                 LogManager.WriteToFile("Get email info from Towering data After Update Activation emailid= " + strMsg1, LOG_TYPE.DEBUG);

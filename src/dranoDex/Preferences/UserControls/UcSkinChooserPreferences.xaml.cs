@@ -55,11 +55,11 @@ namespace dranoDex.Preferences.UserControls
             // culture, including regional variants like "es-ES", gets the default image.
             if (CultureResources.Resources.Culture.Name.Equals("es"))
             {
-                ImgMorderUI.Source = new BitmapImage(new Uri(@"/Images/sd_sg_modern.png", UriKind.Relative));
+                ImgModernUI.Source = new BitmapImage(new Uri(@"/Images/sd_sg_modern.png", UriKind.Relative));
             }
             else
             {
-                ImgMorderUI.Source = new BitmapImage(new Uri(@"/Images/sd_modern.png", UriKind.Relative));
+                ImgModernUI.Source = new BitmapImage(new Uri(@"/Images/sd_modern.png", UriKind.Relative));
             }
 
             // These format strings take the product name as argument {0}, so
