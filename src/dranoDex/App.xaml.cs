@@ -284,19 +284,19 @@ namespace dranoDex
         private string GetCultureInfo(string langDec)
         {
             string CultureInfo = "en-US";
-            if (langDec == "1033" || langDec == "ENG")
+            if (langDec == GlobalConstants.PREFERENCES_LANGUAGE_ENGLISH || langDec == "ENG")
             {
                 CultureInfo = "en-US";
             }
-            else if (langDec == "1031" || langDec == "GER")
+            else if (langDec == GlobalConstants.PREFERENCES_LANGUAGE_GERMAN || langDec == "GER")
             {
                 CultureInfo = "de";
             }
-            else if (langDec == "1034" || langDec == "ESN")
+            else if (langDec == GlobalConstants.PREFERENCES_LANGUAGE_SPAIN || langDec == "ESN")
             {
                 CultureInfo = "es";
             }
-            else if (langDec == "1036" || langDec == "FRA")
+            else if (langDec == GlobalConstants.PREFERENCES_LANGUAGE_FRENCH || langDec == "FRA")
             {
                 CultureInfo = "fr";
             }
@@ -324,7 +324,7 @@ namespace dranoDex
                     // The cast fails if Language is not stored as a string value. That exception
                     // is logged, and the method then returns an empty string.
                     string lang = (string)rk1.GetValue("Language");
-                    string CultureInfo = "1033";
+                    string CultureInfo = GlobalConstants.PREFERENCES_LANGUAGE_ENGLISH;
                     langType = "en-US";
                     // An empty or missing Language value gives "en-US" and also leaves langType as
                     // "en-US", so the English styles are loaded.

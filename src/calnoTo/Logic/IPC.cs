@@ -34,7 +34,7 @@ namespace calnoTo.Logic
 
             // A process without a visible main window also has a zero handle, so it is treated the
             // same as one that is not running.
-            if (destMainHandle != (IntPtr)0)
+            if (destMainHandle != IntPtr.Zero)
             {
                 SendMessageData(strData);
                 return true;

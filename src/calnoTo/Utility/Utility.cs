@@ -255,9 +255,7 @@ namespace calnoTo.Utility
         {
             try
             {
-                string szBaseDirectory = string.Empty;
-                szBaseDirectory = GetBaseDirectoryPath();
-                return szBaseDirectory;
+                return GetBaseDirectoryPath();
             }
             catch (Exception ex)
             {
@@ -314,7 +312,7 @@ namespace calnoTo.Utility
             string szIconDirPath = string.Empty;
             try
             {
-                szIconDirPath = GetModulePath() + "icon\\";
+                szIconDirPath = GetModulePath() + GlobalConstants.ICON_FILE;
             }
             catch (Exception ex)
             {
@@ -417,12 +415,12 @@ namespace calnoTo.Utility
                 {
                     // FirstOrDefault means that if the same DbID appears more than once, only the
                     // first entry counts.
-                    object objItemSettings = (from wi in lstUserSettings
+                    Class.WidgetItemSetting objItemSettings = (from wi in lstUserSettings
                                               where ((wi.Type == default(Class.DockItemType) || wi.Type == Class.DockItemType.executable) && wi.DbID == displayWidget.ID)
                                               select wi).FirstOrDefault();
                     if (objItemSettings != null)
                     {
-                        displayWidget.Enable = ((Class.WidgetItemSetting)objItemSettings).Enable;
+                        displayWidget.Enable = objItemSettings.Enable;
                     }
                     else
                     {

@@ -1501,7 +1501,6 @@ namespace dranoDex.Preferences.UserControls
             if (isEmailValid == 1)
             {
                 string alertMsg = CultureResources.Resources.Preference_Activate_InvalidEmailAlert;
-                System.Windows.Media.Imaging.BitmapImage frHold = new System.Windows.Media.Imaging.BitmapImage();
                 MessageBoxResult res = MessageBox.Show(alertMsg, "Setup", MessageBoxButton.YesNo);
                 if (res == MessageBoxResult.Yes)
                 {
@@ -1656,7 +1655,6 @@ namespace dranoDex.Preferences.UserControls
                         if (isEmailValid == 1)
                         {
                             string alertMsg = CultureResources.Resources.Preference_Activate_InvalidEmailAlert;
-                            System.Windows.Media.Imaging.BitmapImage frHold = new System.Windows.Media.Imaging.BitmapImage();
                             MessageBoxResult res = MessageBox.Show(alertMsg, "Setup", MessageBoxButton.YesNo);
                             if (res == MessageBoxResult.Yes)
                             {
@@ -1753,7 +1751,6 @@ namespace dranoDex.Preferences.UserControls
                         if (isEmailValid == 1)
                         {
                             string alertMsg = CultureResources.Resources.Preference_Activate_InvalidEmailAlert;
-                            System.Windows.Media.Imaging.BitmapImage frHold = new System.Windows.Media.Imaging.BitmapImage();
                             MessageBoxResult res = MessageBox.Show(alertMsg, "Setup", MessageBoxButton.YesNo);
                             if (res == MessageBoxResult.Yes)
                             {
@@ -1907,8 +1904,7 @@ namespace dranoDex.Preferences.UserControls
 
         private string GetErrorMsg(string errorCode, bool isFetchDetails)
         {
-            string msg = errorCode;
-            switch (msg)
+            switch (errorCode)
             {
                 case "EMPTY_ACCESS_CODE":
                     return CultureResources.Resources.EMPTY_ACCESS_CODE;
