@@ -87,7 +87,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   OnInitialize
          * Purpose          :   Genric funtion for GenralTab, AppearanceTab, ComponentsTab, and SetHomepageTablisted in preferences window
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   int
          */
         public int OnInitialize()
@@ -123,7 +123,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   InitializeSkinChooserData
          * Purpose          :   Set values to Skin Chooser Tab Attributes
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         void InitializeSkinChooserData()
@@ -148,7 +148,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   InitializeAppearanceData
          * Purpose          :   Set values to Appearance Tab Attributes
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         void InitializeAppearanceData()
@@ -186,7 +186,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   InitializeOtherData
          * Purpose          :   Set values to Activation Tab Attributes
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         void InitializeOtherData()
@@ -221,7 +221,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   InitializeComponentsData
          * Purpose          :   Stricktly initialize Components Tab & its value
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   int
          */
         int InitializeComponentsData()
@@ -398,7 +398,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   InitializeGeneralData
          * Purpose          :   Set values to General Tab Components
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         void InitializeGeneralData()
@@ -457,7 +457,7 @@ namespace calnoTo.Class
          *                      First filtering is madewhether item type shouls be executable or drag and drop
          *                      Second filtering is made whether widget considered as other then item availability and non-hidden
          *                      Third filtering is made whether widget considered as dragable or not
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   bool
          */
         bool FillListControlWithWidgets()
@@ -502,7 +502,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   SavePreferenceData
          * Purpose          :   Save Data attached to alread done user interaction while viewing preference window
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   bool
          */
         public bool SavePreferenceData()
@@ -516,7 +516,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   SaveToolbarXmlData
          * Purpose          :   Save Components selected for Run at Startup 
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         private void SaveToolbarXmlData()
@@ -590,7 +590,7 @@ namespace calnoTo.Class
         /*
          * Function Name    :   SaveUserConfigXmlData
          * Purpose          :   Save - on close of preference window-  values on attributes & UIcomponents whether they have been initialized or not 
-         * IN.NET Params      :   None
+         * IN Params        :   None
          * Return Type      :   None
          */
         public void SaveUserConfigXmlData()
